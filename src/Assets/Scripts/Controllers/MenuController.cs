@@ -56,6 +56,7 @@ public class MenuController : MonoBehaviour {
         endCanvas.enabled = false;
         playerStateManager.started = false;
         camController.started = false;
+        sceneController.CancelInvoke("UpdateTime");
         PauseGame(true);
         if (!openMenu)
             return;
