@@ -193,7 +193,7 @@ namespace UnityEngine {
 
     public static class Time {
         public static float deltaTime => 0.02f;
-        public static int frameCount { get; internal set; }
+        internal static int frameCount;
         internal static double now => frameCount / 50.0;
     }
 
@@ -227,11 +227,9 @@ namespace UnityEngine {
                     b.awoken = pending = true;
                     Send(b, "Awake");
                 }
-                foreach (var b in Behaviours().Where(b => b.awoken && !b.started)) {
-                    if (Live(b) && b.enabled) {
-                        b.started = pending = true;
-                        Send(b, "Start");
-                    }
+                foreach (var b in Behaviours().Where(b => Live(b) && b.enabled && b.awoken && !b.started)) {
+                    b.started = pending = true;
+                    Send(b, "Start");
                 }
             }
             foreach (var b in Behaviours()) {
