@@ -18,7 +18,7 @@ namespace UnityEngine {
 
         public static T Instantiate<T>(T original) where T : Object {
             var map = new Dictionary<Object, Object>();
-            GameObject copy = (original as GameObject ?? ((Component)(Object)original).gameObject).Copy(map);
+            GameObject copy = GameObjectOf(original).Copy(map);
             copy.isPrefab = false;
             foreach (var component in map.Values.OfType<Component>()) {
                 Relink(component, map);
@@ -29,11 +29,13 @@ namespace UnityEngine {
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
             T copy = Instantiate(original);
-            Transform transform = copy is GameObject g ? g.transform : ((Component)(Object)copy).transform;
+            Transform transform = GameObjectOf(copy).transform;
             transform.position = position;
             transform.rotation = rotation;
             return copy;
         }
+
+        static GameObject GameObjectOf(Object obj) => obj as GameObject ?? ((Component)obj).gameObject;
 
         // Points every reference into the copied hierarchy at the copy; events start without listeners
         static void Relink(Component component, Dictionary<Object, Object> map) {
