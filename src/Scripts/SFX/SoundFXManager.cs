@@ -22,8 +22,6 @@ public class SoundFXManager : MonoBehaviour
         audioSource.volume = volume;
         audioSource.Play();
 
-        float clipLenth = audioClip.length;
-
-        Destroy(audioSource.gameObject, clipLenth);
+        Destroy(audioSource.gameObject, audioClip.length);
     }
 }
