@@ -41,7 +41,7 @@ public class StatsController : MonoBehaviour
         sceneName.text = scene.name;
         accuracyText.text = scene.highestAccuracy.ToString() + "% accuracy";
         hitsText.text = scene.highestTargetCount.ToString() + " hits";
-        ratingText.text = Mathf.RoundToInt(scene.highestRating) + " rating";
+        ratingText.text = scene.highestRating.ToString() + " rating";
     }
 
     private void CloseStats()

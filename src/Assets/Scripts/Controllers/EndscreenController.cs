@@ -95,9 +95,9 @@ public class EndscreenController : MonoBehaviour {
     }
 
     private void LoadHighestStats(GameScene usedScene) {
-        highestAccuracyText.text = usedScene.highestAccuracy.ToString() + "% accuracy"; ;
+        highestAccuracyText.text = usedScene.highestAccuracy.ToString() + "% accuracy";
         highestHitsText.text = usedScene.highestTargetCount.ToString() + " hits";
-        highestRatingText.text = highestRatingText.text = Mathf.RoundToInt(usedScene.highestRating).ToString() + " rating";
+        highestRatingText.text = usedScene.highestRating.ToString() + " rating";
     }
 
     private void Replay() {

@@ -56,7 +56,7 @@ public class SettingsController : MonoBehaviour {
     private void SetFPS() {
         if (saveManager.settings.fps < 500) {
             Application.targetFrameRate = saveManager.settings.fps;
-            fpsText.text = Mathf.RoundToInt(Application.targetFrameRate).ToString();
+            fpsText.text = Application.targetFrameRate.ToString();
         } else {
             Application.targetFrameRate = 0;
             fpsText.text = "Inf.";
