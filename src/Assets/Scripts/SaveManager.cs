@@ -59,13 +59,13 @@ public class SaveManager : MonoBehaviour {
 
     public void SaveSettingsToJson() {
         // Convert the settings to a JSON string
-        string stats = JsonUtility.ToJson(settings);
+        string settingsJson = JsonUtility.ToJson(settings);
 
         // Specify the file path where the JSON will be saved
         string filePath = Application.persistentDataPath + "/settings.json";
 
         // Write the JSON string to the file
-        File.WriteAllText(filePath, stats);
+        File.WriteAllText(filePath, settingsJson);
 
         Debug.Log("Settings saved to " + filePath);
     }
@@ -77,10 +77,10 @@ public class SaveManager : MonoBehaviour {
         // Check if the file exists
         if (File.Exists(filePath)) {
             // Read the JSON from the file
-            string statsJson = File.ReadAllText(filePath);
+            string settingsJson = File.ReadAllText(filePath);
 
             // Convert the JSON string back to a Settings object
-            settings = JsonUtility.FromJson<Settings>(statsJson);
+            settings = JsonUtility.FromJson<Settings>(settingsJson);
 
             Debug.Log("Settings loaded from " + filePath);
         } else {
