@@ -7,11 +7,11 @@ using UnityEngine.Audio;
 using Xunit;
 using Object = UnityEngine.Object;
 
-// One test a job of shared/JOBS.md, then the rules the jobs rest on; all through the example's scene and commands.
-public class JobTests : IDisposable {
+// One test for each thing the trainer does, then the rules those rest on; all through the example's scene and commands.
+public class AimTrainerTests : IDisposable {
     readonly string folder = Directory.CreateTempSubdirectory("aimtrainer").FullName;
 
-    public JobTests() {
+    public AimTrainerTests() {
         Application.persistentDataPath = folder;
     }
 
