@@ -36,7 +36,7 @@ public class EndscreenController : MonoBehaviour {
         sceneNameText.text = sceneName;
         accuracyText.text = accuracy.ToString() + "% accuracy";
         if (accuracy != 0) {
-            int rating = Mathf.RoundToInt(hits * 1000) * accuracy / 1000;
+            int rating = hits * 1000 * accuracy / 1000;
             ratingText.text = rating.ToString() + " rating";
         } else {
             ratingText.text = "0 rating";
@@ -50,13 +50,13 @@ public class EndscreenController : MonoBehaviour {
         if (!usedScene.hasPlayed) {
             highestStats.SetActive(false);
             currentStats.GetComponent<RectTransform>().transform.localPosition = new Vector3(0, -30, 0);
-            SendHighestStats(usedScene, accuracy, hits, Mathf.RoundToInt(hits * 1000) * accuracy / 1000);
+            SendHighestStats(usedScene, accuracy, hits, hits * 1000 * accuracy / 1000);
             usedScene.hasPlayed = true;
         } else {
             highestStats.SetActive(true);
             LoadHighestStats(usedScene);
             currentStats.GetComponent<RectTransform>().transform.localPosition = new Vector3(-150, -30, 0);
-            SendHighestStats(usedScene, accuracy, hits, Mathf.RoundToInt(hits * 1000) * accuracy / 1000, true);
+            SendHighestStats(usedScene, accuracy, hits, hits * 1000 * accuracy / 1000, true);
         }
 
         endscreen.enabled = true;
